@@ -218,14 +218,14 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            if (!activeInHierarchy) return default;
+            if (!includeInactive && !activeInHierarchy) return default;
             T own = GetComponent<T>();
             if (own != null) return own;
             foreach (Transform child in transform.children)
             {
-                T found = child.gameObject.GetComponentInChildren<T>();
+                T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
                 if (found != null) return found;
             }
             return default;
@@ -281,7 +281,7 @@ namespace UnityEngine
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
 
         internal void Wake()
@@ -359,7 +359,6 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]

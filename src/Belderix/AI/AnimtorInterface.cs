@@ -1,0 +1,6 @@
+namespace Belderix.AI
+{
+    public interface AnimtorInterface
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Belderix.AI
+{
+    public enum BodyPart
+    {
+        Head,
+        Body,
+        Arms,
+        Legs,
+    }
+}

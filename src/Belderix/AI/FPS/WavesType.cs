@@ -1,0 +1,7 @@
+namespace Belderix.AI.FPS
+{
+    public enum WavesType
+    {
+        Enemy,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Belderix.Achievements
+{
+    public enum Type
+    {
+        EnemyKill,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Belderix.GamePlay
+{
+    /// <summary>
+    /// The completed panel slides in and freezes time like the pause panel, with its home and
+    /// replay buttons.
+    /// </summary>
+    public class GameCompleted : Paused
+    {
+    }
+}

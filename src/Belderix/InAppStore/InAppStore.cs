@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Belderix.InAppStore
+{
+    /// <summary>
+    /// The store panel the HUD opens.
+    /// </summary>
+    public class InAppStore : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Belderix.Statistics
+{
+    public enum Type
+    {
+        EnemyKill,
+    }
+}
