@@ -49,6 +49,9 @@ namespace UnityEngine
         static Dictionary<Coroutine, Func<bool>> waits = new Dictionary<Coroutine, Func<bool>>();
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
+        /// <summary>Every object in the scene, active or not.</summary>
+        public static IReadOnlyList<GameObject> Objects => objects;
+
         /// <summary>Every line logged through Debug since the last Reset.</summary>
         public static List<string> Log { get; } = new List<string>();
 

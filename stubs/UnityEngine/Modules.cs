@@ -62,14 +62,41 @@ namespace UnityEngine.AI
 
 namespace UnityEngine.Events
 {
+    /// <summary>
+    /// Listeners added in code, and persistent calls that a scene file holds (target, method and
+    /// arguments), which are cloned with their target remapped.
+    /// </summary>
+    [Serializable]
     public class UnityEvent
     {
-        List<Action> listeners = new List<Action>();
+        [Serializable]
+        public class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+            public object[] arguments;
+        }
+
+        public List<PersistentCall> persistentCalls = new List<PersistentCall>();
+        [NonSerialized] List<Action> listeners = new List<Action>();
+
         public void AddListener(Action call) => listeners.Add(call);
         public void RemoveListener(Action call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
+
+        /// <summary>What the scene editor stores when a button is wired to a method.</summary>
+        public void AddPersistentListener(Object target, string methodName, params object[] arguments)
+            => persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, arguments = arguments });
+
         public void Invoke()
         {
+            foreach (PersistentCall p in persistentCalls.ToList())
+            {
+                if (!p.target) continue;
+                System.Reflection.MethodInfo m = p.target.GetType().GetMethods()
+                    .First(x => x.Name == p.methodName && x.GetParameters().Length == p.arguments.Length);
+                EngineLoop.Call(() => m.Invoke(p.target, p.arguments));
+            }
             foreach (Action a in listeners.ToList()) EngineLoop.Call(() => { a(); return null; });
         }
     }
@@ -94,6 +121,7 @@ namespace UnityEngine.UI
 
     public class Button : MonoBehaviour
     {
+        [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
         public Image image => GetComponent<Image>();

@@ -218,6 +218,8 @@ namespace UnityEngine
             return null;
         }
 
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             if (!includeInactive && !activeInHierarchy) return default;
