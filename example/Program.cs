@@ -1,6 +1,6 @@
 // The start: builds the gameplay scene and plays it. Each line on standard input is a tap,
 // "Type.Method args", calling that public method on the scene's component of that type, then
-// playing one second. After each step the screen (the active texts) is printed.
+// playing one second; "tap Name" taps the active button of that name. After each step the screen (the active texts) is printed.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -35,6 +35,13 @@ public static class Program
     /// <summary>Calls Type.Method with the typed arguments on the scene's component of that type.</summary>
     public static void Tap(string line)
     {
+        if (line.StartsWith("tap "))
+        {
+            Button button = Scene().Where(g => g.activeInHierarchy && g.name == line.Substring(4).Trim()).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b);
+            if (button) button.onClick.Invoke();
+            else Console.WriteLine("No button " + line.Substring(4));
+            return;
+        }
         string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string[] name = parts[0].Split('.');
         object[] raw = parts.Skip(1).ToArray<object>();
@@ -63,7 +70,7 @@ public static class Program
         foreach (GameObject go in Scene().Where(g => g.activeInHierarchy))
         {
             foreach (Text text in go.GetComponents<Component>().OfType<Text>())
-                if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  [" + go.name + "] " + text.text.Replace("\n", " "));
+                if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  [" + (go.name == "Text" ? go.transform.parent.name : go.name) + "] " + text.text.Replace("\n", " "));
             foreach (TextMesh text in go.GetComponents<Component>().OfType<TextMesh>())
                 if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  [" + go.name + "] " + text.text);
         }

@@ -61,7 +61,7 @@ namespace Belderix.Inventory
             Button button = Instantiate(itemButton, parent);
             button.gameObject.name = type.ToString();
             button.image.sprite = GetDetail(type).icon;
-            button.GetComponentInChildren<Text>().text = type.ToString();
+            button.GetComponentInChildren<Text>(true).text = type.ToString();
             return button;
         }
 
