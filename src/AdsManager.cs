@@ -880,7 +880,8 @@ public class AdsManager : MonoBehaviour, AdsPlacement
 
     public void SetConsent(bool _consent)
     {
-        PlayerPrefs.SetString("UserConsent", _consent.ToString());
+        consentValue = _consent ? "true" : "false";
+        PlayerPrefs.SetString("UserConsent", consentValue);
         PlayerPrefs.SetString("ConsentReceived", "true");
 
         Debug.Log("Consent Received");

@@ -67,8 +67,8 @@ public class KeySystem : MonoBehaviour
             if (isActive)
             {
                 Belderix.Controller.Dialog.Instance.Show("Don't have Key", "OK", "Watch Video", "You dont have key to unlock find Key aur Watch Video to Unlock", null, true);
-                // Subscribes every time the prompt is shown without a key; WatchVideo unsubscribes
-                // only once per press.
+                // Subscribes once however often the prompt is shown, so one press counts once.
+                Belderix.Controller.Dialog.NoButton -= WatchVideo;
                 Belderix.Controller.Dialog.NoButton += WatchVideo;
             }
         }
@@ -81,6 +81,20 @@ public class KeySystem : MonoBehaviour
     {
         print("Watch video");
         Belderix.Controller.Dialog.NoButton -= WatchVideo;
+        AdsManager.Instance.OnRewardedVideoCallBack += OnVideoWatched;
+        AdsManager.Instance.ShowUnityAds_RewardedVideo(RewardType.Key, 1);
+    }
+
+    /// <summary>
+    /// A completed video gives the key, so the door can be opened
+    /// </summary>
+    void OnVideoWatched(RewardVideoResults result, RewardType rewardType, int value)
+    {
+        AdsManager.Instance.OnRewardedVideoCallBack -= OnVideoWatched;
+        if (result == RewardVideoResults.Completed)
+        {
+            GameController.Instance.gameData.HasKey = true;
+        }
     }
 
     /// <summary>

@@ -602,15 +602,16 @@ namespace Belderix.AI {
             }
         }
         List<InventoryType> getRandomList(int maxLenght) {
-            // If the requested count is at least the list size, only an error is logged. A count
-            // above the number of distinct types never ends the loop below.
+            // If the requested count is at least the list size, an error is logged, and the result
+            // holds only as many types as the list has distinct ones.
             if (maxLenght >= onDeathDropList.Count) {
                 Debug.LogError("Update Death drop list or minimize your lenght");
             }
             List<InventoryType> temp = new List<InventoryType>();
             temp.Clear();
             // Duplicates are redrawn, so the result holds maxLenght distinct types.
-            while (temp.Count < maxLenght) {
+            int distinct = new HashSet<InventoryType>(onDeathDropList).Count;
+            while (temp.Count < maxLenght && temp.Count < distinct) {
                 InventoryType type = onDeathDropList[Random.Range(0, onDeathDropList.Count)];
                 if (!temp.Contains(type)) {
                     temp.Add(type);

@@ -89,7 +89,7 @@ namespace Belderix.GamePlay
 		{
 			soundImage.sprite = menuManager.getSoundIcon(menuManager.IsSoundOn);
 			soundImage.SetNativeSize();
-			AudioListener.pause = menuManager.IsSoundOn;
+			AudioListener.pause = !menuManager.IsSoundOn;
 			AudioListener.volume = menuManager.SoundVolume;
 		}
 	}
