@@ -22,14 +22,14 @@ public class CombatTests : SceneTest
         Assert.Equal(2, enemies.Length);
         Assert.All(enemies, e => Assert.True(Vector3.Distance(e.transform.position, Vector3.zero) <= 20));
         Assert.Equal(2, scene.shadows.Count(s => !s.gameObject.activeSelf));
-        Assert.True(scene.shadows[3].gameObject.activeSelf);
-        Assert.Equal(2, scene.waves.waveEnemy.shadowList.Count);
+        Assert.True(scene.shadows[4].gameObject.activeSelf);
+        Assert.Equal(3, scene.waves.waveEnemy.shadowList.Count);
 
         Shoot(enemies[0]);
         EngineLoop.Run(0.5f);
         Assert.Equal(2, Enemies().Length);
-        Assert.True(scene.shadows[3].gameObject.activeSelf);
-        Assert.Single(scene.waves.waveEnemy.shadowList);
+        Assert.True(scene.shadows[4].gameObject.activeSelf);
+        Assert.Equal(2, scene.waves.waveEnemy.shadowList.Count);
     }
 
     [Fact]

@@ -214,7 +214,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and resets time, PlayerPrefs, ads state and the log.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList()) { foreach (Component c in go.components) c.destroyed = true; go.destroyed = true; }
+            foreach (GameObject go in objects.Where(o => o.transform.parent == null).ToList()) DestroyTree(go, true);
             objects.Clear();
             destroyQueue.Clear();
             coroutines.Clear();
