@@ -14,6 +14,7 @@ public abstract class SceneTest
     protected SceneTest()
     {
         EngineLoop.Reset();
+        AdsManager.initialized = false;
         scene = GameScene.Build();
     }
 

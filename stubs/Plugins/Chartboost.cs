@@ -1,5 +1,5 @@
-// Stand-in for the Chartboost plug-in: plain, it always has an ad once created; showing logs what
-// was shown and raises the matching did... event.
+// Stand-in for the Chartboost plug-in: plain, it always has an ad once created (as the SDK, it
+// lives on a kept scene object); showing logs what was shown and raises the matching did... event.
 using System;
 using UnityEngine;
 
@@ -15,7 +15,7 @@ namespace ChartboostSDK
 
     public static class Chartboost
     {
-        static bool created;
+        static GameObject created;
         public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
         public static event Action<CBLocation> didCloseInterstitial;
         public static event Action<CBLocation> didDismissInterstitial;
@@ -24,7 +24,8 @@ namespace ChartboostSDK
 
         public static void CreateWithAppId(string appId, string appSignature)
         {
-            created = true;
+            created = new GameObject("Chartboost");
+            UnityEngine.Object.DontDestroyOnLoad(created);
             Debug.Log("Chartboost created " + appId);
         }
 
