@@ -163,7 +163,6 @@ namespace UnityEngine
 
         static void Frame()
         {
-            Time.frameCount++;
             Time.time += Time.deltaTime;
             foreach (Component c in Live().ToList())
                 if (!c.started && c.IsEnabled && c.gameObject.activeInHierarchy) { c.started = true; c.Send("Start"); }
@@ -222,7 +221,6 @@ namespace UnityEngine
             invokes.Clear();
             Physics.touching.Clear();
             Time.time = 0;
-            Time.frameCount = 0;
             Time.timeScale = 1;
             PlayerPrefs.values.Clear();
             Advertisements.Advertisement.Reset();

@@ -53,13 +53,9 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool isKinematic;
-        public float mass = 1;
 
-        public void AddForce(Vector3 force) => velocity += force / mass;
-        public void AddForce(Vector3 force, ForceMode mode) => AddForce(force);
+        public void AddForce(Vector3 force) => velocity += force;
     }
-
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
     public static class Physics
     {

@@ -48,7 +48,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => values[key] = value;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
-        public static void Save() { }
     }
 
     public class AudioClip : Object { }
@@ -68,7 +67,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip shot) { }
         public void Play() => playing = true;
-        public void Stop() => playing = false;
     }
 
     public class Animator : Behaviour
@@ -77,7 +75,6 @@ namespace UnityEngine
         [NonSerialized] Dictionary<int, float> layers = new Dictionary<int, float>();
 
         public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters[name] = false;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;

@@ -13,12 +13,10 @@ namespace UnityEngine
         // Unity keeps the Euler angles last set, so reading them back gives the same values.
         Vector3? eulerHint;
 
-        public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
+        public Transform parent => parentValue;
         public Transform root => parentValue == null ? this : parentValue.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-
-        public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -63,7 +61,6 @@ namespace UnityEngine
 
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -74,8 +71,6 @@ namespace UnityEngine
         public void LookAt(Transform target) => LookAt(target.position);
 
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-
-        public Vector3 TransformPoint(Vector3 p) => rotation * p + position;
     }
 
     public class RectTransform : Transform { }
