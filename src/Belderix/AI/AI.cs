@@ -609,7 +609,7 @@ namespace Belderix.AI {
             }
             List<InventoryType> temp = new List<InventoryType>();
             temp.Clear();
-            // Duplicates are redrawn, so the result holds maxLenght distinct types.
+            // Duplicates are redrawn, so the result holds up to maxLenght distinct types.
             int distinct = new HashSet<InventoryType>(onDeathDropList).Count;
             while (temp.Count < maxLenght && temp.Count < distinct) {
                 InventoryType type = onDeathDropList[Random.Range(0, onDeathDropList.Count)];
