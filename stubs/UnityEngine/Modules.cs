@@ -82,7 +82,6 @@ namespace UnityEngine.Events
 
         public void AddListener(Action call) => listeners.Add(call);
         public void RemoveListener(Action call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>What the scene editor stores when a button is wired to a method.</summary>
         public void AddPersistentListener(Object target, string methodName, params object[] arguments)
@@ -180,11 +179,10 @@ namespace UnityEngine.Advertisements
 
     public class MetaData
     {
-        public string category { get; }
+        readonly string category;
         Dictionary<string, object> values = new Dictionary<string, object>();
         public MetaData(string category) { this.category = category; }
         public void Set(string key, object value) => values[key] = value;
-        public object Get(string key) => values.TryGetValue(key, out object v) ? v : null;
         public override string ToString() => category + " " + string.Join(", ", values.Select(p => p.Key + "=" + p.Value));
     }
 

@@ -174,8 +174,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -279,7 +277,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return _gameObject; } internal set { _gameObject = value; } }
         public Transform transform => _gameObject?.transform;
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public override string name { get { return _gameObject?.name; } set { _gameObject.name = value; } }
 
         internal override bool IsDead => destroyed || ReferenceEquals(_gameObject, null) || _gameObject.destroyed;
@@ -356,8 +353,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, c => c.routine == routine);
 
         public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(this, c => c.methodName == methodName);
-
-        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(this, c => c == routine);
 
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, null);
 

@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Transform transform => collider?.transform;
     }
 
@@ -88,7 +87,7 @@ namespace UnityEngine
                 if (dist <= maxDistance && dist < best)
                 {
                     best = dist;
-                    hitInfo = new RaycastHit { collider = c, distance = dist, point = ray.origin + ray.direction * dist };
+                    hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * dist };
                 }
             }
             return hitInfo.collider != null;
