@@ -89,7 +89,7 @@ namespace UnityEngine
         static float Deg(double rad)
         {
             double d = rad * 180 / Math.PI % 360;
-            if (d < 0) d += 360;
+            if (d <= 0) d += 360;
             float f = (float)d;
             return f >= 360f ? 0 : f;
         }

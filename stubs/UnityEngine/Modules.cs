@@ -126,9 +126,19 @@ namespace UnityEngine.UI
         public Image image => GetComponent<Image>();
     }
 
+    /// <summary>Setting a new value raises onValueChanged, as Unity's does.</summary>
     public class Slider : MonoBehaviour
     {
-        public float value;
+        [Serializable]
+        public class SliderEvent : UnityEvent { }
+        public SliderEvent onValueChanged = new SliderEvent();
+        [SerializeField] float m_Value;
+
+        public float value
+        {
+            get { return m_Value; }
+            set { if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(); }
+        }
     }
 }
 
