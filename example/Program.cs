@@ -1,6 +1,8 @@
 // The start: builds the gameplay scene and plays it. Each line on standard input is a tap,
-// "Type.Method args", calling that public method on the scene's component of that type, then
-// playing one second; "tap Name" taps the active button of that name. After each step the screen (the active texts) is printed.
+// "Type.Method args", calling that public method on the scene's component of that type (or on the
+// object of that name), then playing one second; "tap Name" taps the active button of that name;
+// "turn DEGREES" turns the player to the right; "show Name" prints each object of that name.
+// After each step the screen (the active texts) is printed.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -32,7 +34,7 @@ public static class Program
         return 0;
     }
 
-    /// <summary>Calls Type.Method with the typed arguments on the scene's component of that type.</summary>
+    /// <summary>Calls Type.Method (or ObjectName.Method) with the typed arguments on the scene's component of that type or on that object.</summary>
     public static void Tap(string line)
     {
         if (line.StartsWith("tap "))
@@ -43,21 +45,41 @@ public static class Program
             return;
         }
         string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string[] name = parts[0].Split('.');
-        object[] raw = parts.Skip(1).ToArray<object>();
-        Component target = Scene().SelectMany(go => go.GetComponents<Component>()).Where(c => c.GetType().Name == name[0])
-            .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
-        MethodInfo method = target?.GetType().GetMethods().FirstOrDefault(m => m.Name == name[1]
-            && m.GetParameters().Count(p => !p.IsOptional) <= raw.Length && raw.Length <= m.GetParameters().Length);
-        if (method == null)
+        if (parts[0] == "turn" && parts.Length == 2 && float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float degrees))
         {
-            Console.WriteLine("No " + parts[0] + " in the scene");
+            Scene().First(g => g.tag == "Player").transform.Rotate(new Vector3(0, degrees, 0));
             return;
         }
-        object[] values = method.GetParameters().Select((p, i) => i >= raw.Length ? p.DefaultValue
-            : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, (string)raw[i])
-            : Convert.ChangeType(raw[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-        EngineLoop.Call(() => method.Invoke(target, values));
+        if (parts[0] == "show" && parts.Length == 2)
+        {
+            foreach (GameObject go in Scene().Where(g => g.name == parts[1]))
+                Console.WriteLine(go.name + (go.activeInHierarchy ? " active" : " inactive") + " position " + go.transform.position + " rotation " + go.transform.localEulerAngles);
+            return;
+        }
+        int dot = parts[0].LastIndexOf('.');
+        string owner = dot < 0 ? "" : parts[0].Substring(0, dot), name = parts[0].Substring(dot + 1);
+        string[] raw = parts.Skip(1).ToArray();
+        var calls = Scene().OrderBy(go => go.activeInHierarchy ? 0 : 1)
+            .SelectMany(go => go.GetComponents<Component>().Where(c => c.GetType().Name == owner || go.name == owner))
+            .SelectMany(c => c.GetType().GetMethods().Where(m => m.Name == name
+                && m.GetParameters().Count(p => !p.IsOptional) <= raw.Length && raw.Length <= m.GetParameters().Length).Select(m => (c, m))).ToList();
+        foreach (var (target, method) in calls)
+        {
+            object[] values;
+            try
+            {
+                values = method.GetParameters().Select((p, i) => i >= raw.Length ? p.DefaultValue
+                    : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, raw[i])
+                    : Convert.ChangeType(raw[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            }
+            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
+            {
+                continue;
+            }
+            EngineLoop.Call(() => method.Invoke(target, values));
+            return;
+        }
+        Console.WriteLine(calls.Count == 0 ? "No " + parts[0] + " in the scene" : "The arguments don't fit " + parts[0] + ": " + string.Join(" ", raw));
     }
 
     static GameObject[] Scene() => EngineLoop.Objects.ToArray();

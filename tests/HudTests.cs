@@ -73,7 +73,6 @@ public class HudTests : SceneTest
         Assert.False(scene.menu.IsSoundOn);
         Assert.Equal("SoundOff", icon.sprite.name);
         scene.pause.GetComponentInChildren<Slider>().value = 0.3f;
-        scene.pause.OnSensitivityValueChanged();
         Assert.Equal(0.3f, scene.menu.SensitivityValue);
     }
 

@@ -43,10 +43,11 @@ public class InventoryTests : SceneTest
         Tap("LockKey");
         Assert.True(GameController.Instance.gameData.HasKey);
         Tap("M4");
+        Tap("Cap");
         EngineLoop.Run(1.1f);
         Assert.False(scene.pickUpBox.gameObject.activeSelf);
         scene.inventory.ShowPlayerInventory();
-        Assert.Equal(3, scene.inventoryPanel.GetComponentsInChildren<Button>().Length);
+        Assert.Equal(4, scene.inventoryPanel.GetComponentsInChildren<Button>().Length);
 
         scene.pickUpBox.SetPickUpItem(new List<InventoryType> { InventoryType.Health }, Belderix.Inventory.PickUpItem.ModelType.Bag);
         Assert.True(Child(scene.pickUpBox, "Bag").activeSelf && !Child(scene.pickUpBox, "Box").activeSelf);

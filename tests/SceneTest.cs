@@ -31,7 +31,8 @@ public abstract class SceneTest
         return condition();
     }
 
-    protected static Enemy[] Enemies() => EngineLoop.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Enemy>()).ToArray();
+    /// <summary>The wave enemies, without the snipers placed in the scene.</summary>
+    protected static Enemy[] Enemies() => EngineLoop.Objects.Where(g => g.activeInHierarchy && g.name != "Sniper").SelectMany(g => g.GetComponents<Enemy>()).ToArray();
 
     protected static T Field<T>(object target, string name)
     {
