@@ -194,10 +194,10 @@ public class AdsManager : MonoBehaviour, AdsPlacement
 
     void StartConsent()
     {
-        string[] countries = { "BE", "EL", "LT", "PT", "BG", "ES", "LU", "RO",
+        string[] countries = { "BE", "GR", "LT", "PT", "BG", "ES", "LU", "RO",
                                "CZ", "FR", "HU", "SI", "DK", "HR", "MT", "SK",
                                "DE", "IT", "NL", "FI", "EE", "CY", "AT", "SE",
-                               "IE", "LV", "PL", "UK", "CH", "NO", "IS", "LI" };
+                               "IE", "LV", "PL", "GB", "CH", "NO", "IS", "LI" };
 
         if (Array.IndexOf(countries, countryCode) >= 0)
         {
@@ -369,7 +369,10 @@ public class AdsManager : MonoBehaviour, AdsPlacement
     {
         print("Show Banner");
 
-        HideBannerTop();
+        // Show the banner
+        if (bannerViewTop != null)
+            bannerViewTop.Show();
+
         HideBannerBottom();
     }
 

@@ -73,6 +73,7 @@ public class RFPSUIController : MonoBehaviour {
 	public static event ButtonClick OnBombDefused;
 
 	bool isPaused;
+	IEnumerator timeCounter;
 
 	[SerializeField,Header("------------InApp Store----------"),Space]
 	Belderix.InAppStore.InAppStore inappStore;
@@ -362,7 +363,6 @@ public class RFPSUIController : MonoBehaviour {
 		else
 		{
 			ShowProgress(false);
-			StopAllCoroutines();
 			StopCoroutine(BombDefusing());
 		}
 	}
@@ -435,9 +435,9 @@ public class RFPSUIController : MonoBehaviour {
 	bool Counter()
 	{
 		// Remaining time. With maxTime 30 started at 5 s, it reads 23 at 12 s.
-		currentTime = _timerDetail.maxTime - (Time.time - _timerDetail.tempTime);
-		ShowTimerText(currentTime);
-		if (currentTime <= 0)
+		_timerDetail.currentTime = _timerDetail.maxTime - (Time.time - _timerDetail.tempTime);
+		ShowTimerText(_timerDetail.currentTime);
+		if (_timerDetail.currentTime <= 0)
 		{return true;}
 		return false;
 	}
@@ -446,8 +446,11 @@ public class RFPSUIController : MonoBehaviour {
 	{
 		isPaused = false;
 		_timerDetail.maxTime = totalTime;
-		StopCoroutine(TimeCounter());
-		StartCoroutine(TimeCounter());
+		// A restart stops the running countdown, so End fires once.
+		if (timeCounter != null)
+		{StopCoroutine(timeCounter);}
+		timeCounter = TimeCounter();
+		StartCoroutine(timeCounter);
 	}
 
 	public void StopTimer()

@@ -103,7 +103,7 @@ public class AdsTests : SceneTest
     [Fact]
     public void NotUnderSixteenAsksForConsentAndStoresTheAnswer()
     {
-        StartIn("FR");
+        StartIn("GB");
         PopUp("AgePopUp").negativeButton.onClick.Invoke();
         EngineLoop.Run(0.1f);
         DialogBox consent = PopUp("Consent");
@@ -163,6 +163,10 @@ public class AdsTests : SceneTest
         scene.ads.ShowBannerBottom();
         Assert.True(Logged("AdMob banner Bottom shown"));
         Assert.True(Logged("AdMob banner Top hidden"));
+        EngineLoop.Log.Clear();
+        scene.ads.ShowBannerTop();
+        Assert.True(Logged("AdMob banner Top shown"));
+        Assert.True(Logged("AdMob banner Bottom hidden"));
         scene.ads.SetEventWithParam("Level", new Dictionary<string, object> { { "kills", 3 } });
         Assert.True(Logged("Analytics event Level kills=3"));
     }

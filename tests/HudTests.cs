@@ -178,16 +178,20 @@ public class HudTests : SceneTest
     }
 
     [Fact]
-    public void LettingGoOfDefuseEarlyHidesTheBar()
+    public void DefusingBesideARunningCountdownKeepsItsOwnTimeAndLettingGoLeavesTheCountdownRunning()
     {
         EngineLoop.Run(0.5f);
-        scene.hud.ShowDefuseBombButton(true, 2);
+        scene.hud.StartTimer(30);
+        scene.hud.ShowDefuseBombButton(true, 5);
         scene.hud.OnDefuseButtonClick(true);
-        EngineLoop.Run(0.5f);
+        EngineLoop.Run(1);
+        Assert.Equal("Defusing Bomb 20 %", scene.progressMsg.text);
         scene.hud.OnDefuseButtonClick(false);
         EngineLoop.Run(0.1f);
         Assert.False(scene.progressMsg.gameObject.activeInHierarchy);
         Assert.True(scene.defuseButton.activeSelf);
+        EngineLoop.Run(2);
+        Assert.Equal("00 : 26", scene.timerText.text);
     }
 
     [Fact]
@@ -202,11 +206,15 @@ public class HudTests : SceneTest
         EngineLoop.Run(64);
         Assert.Equal(1, ends);
         Assert.False(scene.timerText.gameObject.activeInHierarchy);
+        scene.hud.StartTimer(2);
+        scene.hud.StartTimer(2);
+        EngineLoop.Run(3);
+        Assert.Equal(2, ends);
         scene.hud.StartTimer(10);
         EngineLoop.Run(1);
         scene.hud.StopTimer();
         EngineLoop.Run(1);
-        Assert.Equal(1, ends);
+        Assert.Equal(2, ends);
         Assert.Equal("00 : 00", scene.timerText.text);
         scene.hud.ShowTimerText(125, "left");
         Assert.Equal("02 : 05 left", scene.timerText.text);
