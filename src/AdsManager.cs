@@ -181,10 +181,12 @@ public class AdsManager : MonoBehaviour, AdsPlacement
         WWW www = new WWW(getCountryCodeAPI);
         yield return www;
 
-        if (!string.IsNullOrEmpty(www.text) || www.text.Length != 0)
+        if (!string.IsNullOrEmpty(www.text) && www.text.Length != 0)
         {
             string[] ipDetail = www.text.Split(new string[] { "countryCode" }, System.StringSplitOptions.RemoveEmptyEntries);
-            countryCode = ipDetail.GetValue(1).ToString().Substring(3, 2);
+            // An answer without the field leaves the country unknown, and the ads still start.
+            if (ipDetail.Length > 1 && ipDetail[1].Length >= 5)
+                countryCode = ipDetail.GetValue(1).ToString().Substring(3, 2);
         }
 
         SetAdvertisement();
@@ -339,6 +341,9 @@ public class AdsManager : MonoBehaviour, AdsPlacement
 
         // Get singleton reward based video ad reference.
         this.rewardBasedVideo = RewardBasedVideoAd.Instance;
+        // A shown video is spent: closing it loads the next one.
+        rewardBasedVideo.OnAdClosed -= RewardBasedVideo_OnAdClosed;
+        rewardBasedVideo.OnAdClosed += RewardBasedVideo_OnAdClosed;
         if (!TestMode)
             rewardBasedVideo.LoadAd(request, adUnitId);
         else
@@ -436,7 +441,15 @@ public class AdsManager : MonoBehaviour, AdsPlacement
     void RewardBasedVideo_OnAdRewarded(object sender, Reward e)
     {
         _rewardVideoResults = RewardVideoResults.Completed;
-        OnRewardedVideoCallBack(_rewardVideoResults, _rewardType, _rewardValue);
+        if (OnRewardedVideoCallBack != null)
+        {
+            OnRewardedVideoCallBack(_rewardVideoResults, _rewardType, _rewardValue);
+        }
+    }
+
+    void RewardBasedVideo_OnAdClosed(object sender, EventArgs e)
+    {
+        RequestRewardedVideo();
     }
 
     /*Unity Ads */
@@ -587,6 +600,8 @@ public class AdsManager : MonoBehaviour, AdsPlacement
         //rewardedvideo_event_handlers ---
         Chartboost.didCompleteRewardedVideo += didCompleteRewardedVideo;
         Chartboost.didDismissRewardedVideo += didDismissRewardedVideo;
+        Chartboost.didFailToLoadRewardedVideo += didFailToLoadRewardedVideo;
+        Chartboost.didCloseRewardedVideo += didCloseRewardedVideo;
        
     }
 

@@ -15,7 +15,7 @@ public class AdsTests : SceneTest
     int Count(string text) => EngineLoop.Log.Count(l => l.Contains(text));
 
     /// <summary>Starts the game with the country lookup answered on loopback through http_proxy.</summary>
-    static GameScene StartIn(string country)
+    static GameScene StartIn(string country, string answerBody = null)
     {
         var server = new TcpListener(IPAddress.Loopback, 0);
         server.Start();
@@ -24,7 +24,7 @@ public class AdsTests : SceneTest
             using TcpClient client = server.AcceptTcpClient();
             var stream = client.GetStream();
             stream.Read(new byte[4096], 0, 4096);
-            string body = "{\"status\":\"success\",\"countryCode\":\"" + country + "\"}";
+            string body = answerBody ?? "{\"status\":\"success\",\"countryCode\":\"" + country + "\"}";
             byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
             stream.Write(answer, 0, answer.Length);
             server.Stop();
@@ -70,6 +70,8 @@ public class AdsTests : SceneTest
     {
         StartIn("US");
         Assert.Null(PopUp("AgePopUp"));
+        Assert.Equal(1, Count("AdMob initialized"));
+        StartIn(null, "{\"status\":\"fail\",\"message\":\"private range\"}");
         Assert.Equal(1, Count("AdMob initialized"));
     }
 
@@ -147,6 +149,7 @@ public class AdsTests : SceneTest
         EngineLoop.Run(0.5f);
         var results = new List<(RewardVideoResults, RewardType, int)>();
         AdsManager.OnRewardedVideo record = (r, t, v) => results.Add((r, t, v));
+        scene.ads.ShowAdmobRewardedVideo(RewardType.Key, 1);
         scene.ads.OnRewardedVideoCallBack += record;
         scene.ads.ShowAdmobRewardedVideo(RewardType.Key, 1);
         scene.ads.ShowUnityAds_RewardedVideo(RewardType.Key, 2);

@@ -21,6 +21,8 @@ namespace ChartboostSDK
         public static event Action<CBLocation> didDismissInterstitial;
         public static event Action<CBLocation, int> didCompleteRewardedVideo;
         public static event Action<CBLocation> didDismissRewardedVideo;
+        public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
+        public static event Action<CBLocation> didCloseRewardedVideo;
 
         public static void CreateWithAppId(string appId, string appSignature)
         {
@@ -48,6 +50,7 @@ namespace ChartboostSDK
         {
             Debug.Log("Chartboost rewarded video shown");
             didCompleteRewardedVideo?.Invoke(location, 1);
+            didCloseRewardedVideo?.Invoke(location);
         }
     }
 }

@@ -86,6 +86,7 @@ namespace GoogleMobileAds.Api
         bool loaded;
         public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
         public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
@@ -97,8 +98,10 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
+            loaded = false;
             Debug.Log("AdMob rewarded video shown");
             OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }
