@@ -75,7 +75,24 @@ public class CombatTests : SceneTest
         Assert.True(RunUntil(() => Logged("Collide with : Player"), 4));
         Assert.True(pistol.gameObject.activeSelf);
         Assert.True(pistol.bulletLeft < 12);
-        Assert.Equal(1, enemy.GetComponent<Animator>().GetInteger("WeaponType"));
+        Animator animator = enemy.GetComponent<Animator>();
+        Assert.Equal(1, animator.GetInteger("WeaponType"));
+        Assert.InRange(animator.GetLayerWeight(1), 0.0001f, 0.5f);
+        Time.timeScale = 0;
+        Assert.True(System.Threading.Tasks.Task.Run(enemy.LerpArmsLayer).Wait(2000));
+    }
+
+    [Fact]
+    public void EnemyAimsAtAPlayerStandingHigherAndTurnsTheBoneTheSceneGaveIt()
+    {
+        GameScene.Set(prefab, "headBone", scene.enemyPrefab.GetComponentInChildren<DamageManager>(true).transform);
+        EngineLoop.Run(1);
+        scene.player.transform.position = new Vector3(0, 3, 0);
+        Enemy ahead = Enemies().First(e => e.transform.position.x == 0);
+        var isAimed = typeof(Belderix.AI.AI).GetMethod("IsAimed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        Assert.True(RunUntil(() => (bool)isAimed.Invoke(ahead, null), 1));
+        ahead.SetHeadEulerAngle(new Vector3(0, 30, 0));
+        Assert.Equal(30f, ahead.GetComponentInChildren<DamageManager>().transform.eulerAngles.y, 3);
     }
 
     [Fact]
@@ -131,12 +148,19 @@ public class CombatTests : SceneTest
     [Fact]
     public void BulletSpeedsUpToMaxAndVanishesAfterItsLife()
     {
+        GameObject hit = scene.pool.getPoolGameObject(Belderix.PoolObjectType.Bullet, Vector3.zero, Quaternion.identity);
+        hit.SetActive(true);
+        EngineLoop.Run(0.5f);
+        Assert.False(hit.activeSelf);
         GameObject bullet = scene.pool.getPoolGameObject(Belderix.PoolObjectType.Bullet, new Vector3(0, 50, 0), Quaternion.identity);
+        Assert.Same(hit, bullet);
         bullet.SetActive(true);
         EngineLoop.Run(1);
         Assert.True(bullet.GetComponent<BulletHandler>().speed >= 60);
         Assert.True(bullet.transform.position.z > 20);
-        Assert.True(RunUntil(() => !bullet.activeSelf, 2.5f));
+        EngineLoop.Run(1.7f);
+        Assert.True(bullet.activeSelf);
+        Assert.True(RunUntil(() => !bullet.activeSelf, 0.5f));
     }
 
     [Fact]
@@ -193,6 +217,15 @@ public class CombatTests : SceneTest
         EngineLoop.Run(1);
         Shoot(Enemies()[0]);
         Assert.True(s.gameCompleted.gameObject.activeSelf);
+
+        EngineLoop.Reset();
+        s = GameScene.Build();
+        GameScene.Set(s.enemyPrefab.GetComponent<Enemy>(), "startWeapon", Weapon.WeaponType.M4);
+        EngineLoop.Run(1);
+        Enemy unarmed = Enemies()[0];
+        Shoot(unarmed);
+        Assert.False(unarmed);
+        Assert.Equal("1/" + GameController.Instance.maxLevelEnemies, s.killCount.GetComponentInChildren<Text>().text);
     }
 
     [Fact]

@@ -82,6 +82,8 @@ namespace Belderix.AI {
         Quaternion rotation;
         float colliderHeightValue;
         float agentOffsetValue;
+        System.Collections.IEnumerator crouchAction;
+        System.Collections.IEnumerator showText;
         AudioSource audioSource;
 
         public bool useGrenadeInCover;
@@ -142,8 +144,10 @@ namespace Belderix.AI {
         }
         public void Crouch(bool _crouch) {
             isCrouch = _crouch;
-            StopCoroutine("CrouchAction");
-            StartCoroutine(CrouchAction(0.3f, isCrouch));
+            if (crouchAction != null)
+                StopCoroutine(crouchAction);
+            crouchAction = CrouchAction(0.3f, isCrouch);
+            StartCoroutine(crouchAction);
             if (isCrouch)
                 MoveState(2);
             else {
@@ -331,7 +335,10 @@ namespace Belderix.AI {
         }
         protected bool IsAimed() {
 
-            rotation = Quaternion.LookRotation(player.position - transform.position);
+            // Only the turn about the vertical axis is aimed for, as the pitch is zeroed below.
+            Vector3 direction = player.position - transform.position;
+            direction.y = 0;
+            rotation = Quaternion.LookRotation(direction);
 
             transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * 20);
 
@@ -542,7 +549,7 @@ namespace Belderix.AI {
                     if (MissionHandler.Instance.currentMission.type == MissionType.HostageRescue) {
                         MissionHandler.Instance.UpdateMission(MissionType.HostageRescue);
                     }
-                } else if (currentWeapon.type == Weapon.WeaponType.Sniper && MissionHandler.Instance.currentMission.type == MissionType.SniperEnemy) {
+                } else if (currentWeapon != null && currentWeapon.type == Weapon.WeaponType.Sniper && MissionHandler.Instance.currentMission.type == MissionType.SniperEnemy) {
                     MissionHandler.Instance.UpdateMission(MissionType.SniperEnemy);
                 } else {
                     if (GameController.Instance.wavesHandler) {
@@ -576,7 +583,10 @@ namespace Belderix.AI {
                 // The "00" format rounds to a whole number and pads it to two digits, so 7.6 shows
                 // as -08.
                 healthText.text = "-" + value.ToString("00");
-                StartCoroutine(ShowText());
+                if (showText != null)
+                    StopCoroutine(showText);
+                showText = ShowText();
+                StartCoroutine(showText);
             }
         }
 

@@ -7,12 +7,16 @@ namespace Belderix.AI {
     /// parameter names in the animator controller.
     /// </summary>
     public class AnimatorAI : MonoBehaviour, AnimtorInterface {
+        [SerializeField]
         Transform headBone;
+        [SerializeField]
         Transform chestBone;
+        [SerializeField]
         Transform spineBone;
         //Animtions======>
         protected Animator animator;
         private int currentLayerIndex;
+        IEnumerator lerpLayerValue;
         //===========>Animator Strings
 
         const string strafeAmmountString = "StrafeAmt";
@@ -129,19 +133,23 @@ namespace Belderix.AI {
 
         public void LerpArmsLayer() {
             currentLayerIndex = armsLayerId;
-            StopCoroutine(LerpLayerValue());
-            StartCoroutine(LerpLayerValue());
+            // A new call stops the running lerp, so only one drives the weight.
+            if (lerpLayerValue != null)
+                StopCoroutine(lerpLayerValue);
+            lerpLayerValue = LerpLayerValue();
+            StartCoroutine(lerpLayerValue);
         }
         IEnumerator LerpLayerValue() {
 
-            // Both loops run to completion within one frame, because there is no yield inside
-            // them.
+            // The weight rises, then falls, one step a frame; while paused it holds.
             for (float i = 0f; i <= 1f; i += Time.deltaTime / 20) {
                 animator.SetLayerWeight(currentLayerIndex, i);
+                yield return null;
             }
 
             for (float i = 1f; i >= 0f; i -= Time.deltaTime / 2) {
                 animator.SetLayerWeight(currentLayerIndex, i);
+                yield return null;
             }
             yield return null;
             StopCoroutine(LerpLayerValue());

@@ -19,7 +19,8 @@ namespace Belderix.AI
         float life = 5;
         private void OnEnable () {
             // The bullet disables itself after its life in seconds, returning to the pool if it
-            // hits nothing.
+            // hits nothing. A reused bullet drops the timer of its last flight.
+            CancelInvoke("DeActive");
             Invoke("DeActive", life);
 
         }

@@ -131,6 +131,7 @@ namespace Belderix.Waves
                                     obj.SetActive(true);
                                     waveEnemy.shadowList[i].gameObject.SetActive(false);
                                     waveEnemy.shadowList.Remove(waveEnemy.shadowList[i]);
+                                    i--;
                                 }
                             }
                         }
