@@ -75,6 +75,14 @@ public class KeySystem : MonoBehaviour
     }
 
     /// <summary>
+    /// A destroyed door no longer answers the prompt's Watch Video
+    /// </summary>
+    void OnDestroy()
+    {
+        Belderix.Controller.Dialog.NoButton -= WatchVideo;
+    }
+
+    /// <summary>
     /// Watch Video To Unlock this Door
     /// </summary>
     void WatchVideo()

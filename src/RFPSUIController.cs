@@ -74,6 +74,7 @@ public class RFPSUIController : MonoBehaviour {
 
 	bool isPaused;
 	IEnumerator timeCounter;
+	IEnumerator bombDefusing;
 
 	[SerializeField,Header("------------InApp Store----------"),Space]
 	Belderix.InAppStore.InAppStore inappStore;
@@ -323,8 +324,11 @@ public class RFPSUIController : MonoBehaviour {
 			startTime = Time.time;
 			currentTime = 0;
 			ShowProgress(isPressed, currentTime, "Defusing Bomb ..", GameController.Instance.gameData.BombDefusingIcon);
-			StopCoroutine(BombDefusing());
-			StartCoroutine(BombDefusing());
+			// A new press stops the running pass, so one chain times the defuse.
+			if (bombDefusing != null)
+			{StopCoroutine(bombDefusing);}
+			bombDefusing = BombDefusing();
+			StartCoroutine(bombDefusing);
 		}
 		else
 		{
@@ -344,7 +348,8 @@ public class RFPSUIController : MonoBehaviour {
 		if (currentTime<defuseTime && isDefusing)
 		{
 			StopCoroutine(BombDefusing());
-			StartCoroutine(BombDefusing());
+			bombDefusing = BombDefusing();
+			StartCoroutine(bombDefusing);
 		}
 		else if (isDefusing)
 		{

@@ -92,6 +92,11 @@ public class HudTests : SceneTest
         Assert.True(scene.smallPopUp.gameObject.activeSelf);
         EngineLoop.Run(0.2f);
         Assert.False(scene.smallPopUp.gameObject.activeSelf);
+        scene.dialog.Show("Hello");
+        EngineLoop.Run(1);
+        scene.dialog.Show("Sure?", "Yes");
+        EngineLoop.Run(2.5f);
+        Assert.True(scene.smallPopUp.gameObject.activeSelf);
     }
 
     [Fact]

@@ -79,7 +79,8 @@ namespace Belderix.Controller
             }
 
             // A small dialog without buttons closes itself after 3 seconds; full-screen dialogs
-            // stay until closed.
+            // stay until closed. A new dialog drops the close still pending for the last one.
+            CancelInvoke("DeActive");
             if (positiveButtonText == null && negativeButtonText == null && !fullScreen)
             {
                 print("i am hre");
