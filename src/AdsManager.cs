@@ -181,7 +181,7 @@ public class AdsManager : MonoBehaviour, AdsPlacement
         WWW www = new WWW(getCountryCodeAPI);
         yield return www;
 
-        if (!string.IsNullOrEmpty(www.text) && www.text.Length != 0)
+        if (!string.IsNullOrEmpty(www.text))
         {
             string[] ipDetail = www.text.Split(new string[] { "countryCode" }, System.StringSplitOptions.RemoveEmptyEntries);
             // An answer without the field leaves the country unknown, and the ads still start.
